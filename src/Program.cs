@@ -36,7 +36,7 @@ namespace WaitMachineActive
                     if (!IsLinux)
                     {
                         string OutputString = null;
-                        string ProcessLocation = String.Format(@"{0}\Tools\PsService.exe", System.Environment.CurrentDirectory);
+                        string ProcessLocation = String.Format(@"{0}Tools\PsService.exe", System.AppContext.BaseDirectory);
                         string Arguments = string.Format(@"-accepteula \\{0} -u ""{1}"" -p ""{2}""  {3}", MachineName, Username, Password, "query spooler");
                         AutomationHelper.ProcessHelper.Execute(ProcessLocation, String.Empty, Arguments, out OutputString);
                         // The machine counts as up only when the PsService output names the

@@ -10,12 +10,12 @@ namespace WaitMachineActive.Tests
     {
         #region [Run Helper]
 
-        // Runs the built program from the test's output folder, where Tools/ lies, and returns its
-        // exit code, or null while it is still polling after 5 seconds.
+        // Runs the built program, which finds Tools/ beside itself, from another folder and returns
+        // its exit code, or null while it is still polling after 5 seconds.
         private static int? Run(params String[] arguments)
         {
-            ProcessStartInfo startInfo = new ProcessStartInfo("dotnet") { WorkingDirectory = AppContext.BaseDirectory };
-            startInfo.ArgumentList.Add("WaitMachineActive.dll");
+            ProcessStartInfo startInfo = new ProcessStartInfo("dotnet") { WorkingDirectory = System.IO.Path.GetTempPath() };
+            startInfo.ArgumentList.Add(AppContext.BaseDirectory + "WaitMachineActive.dll");
             foreach (String argument in arguments)
                 startInfo.ArgumentList.Add(argument);
             using (Process process = Process.Start(startInfo))
