@@ -13,12 +13,12 @@ namespace WaitMachineActive
         {
             #region [---Initialization---]
 
-            string MachineName = GetMachineNameArgument(args, "Machine");
-            string Username = GetMachineNameArgument(args, "Username");
-            string Password = GetMachineNameArgument(args, "Password");
+            string MachineName = GetCommandLineArgument(args, "Machine");
+            string Username = GetCommandLineArgument(args, "Username");
+            string Password = GetCommandLineArgument(args, "Password");
             // Convert.ToBoolean accepts only "true" or "false" in any casing and throws on other
             // text.
-            bool IsLinux = Convert.ToBoolean(GetMachineNameArgument(args, "IsLinux"));
+            bool IsLinux = Convert.ToBoolean(GetCommandLineArgument(args, "IsLinux"));
             DateTime StartTime = DateTime.Now;
             bool outVal = false;
             int TimeOut = 600;
@@ -84,7 +84,7 @@ namespace WaitMachineActive
 
         #region [Get CommandLine Argument Method]
 
-        private static String GetMachineNameArgument(String[] arguments, String key)
+        private static String GetCommandLineArgument(String[] arguments, String key)
         {
             String value = null;
             bool flag = false;
