@@ -20,14 +20,14 @@ namespace WaitMachineActive
             // text.
             bool IsLinux = Convert.ToBoolean(GetCommandLineArgument(args, "IsLinux"));
             DateTime StartTime = DateTime.Now;
-            bool outVal = false;
+            bool isMachineActive = false;
             int TimeOut = 600;
 
             #endregion [---Initialization---]
 
             // Polls about once a second until a probe succeeds or 600 seconds have passed since
             // start. A probe that hangs can push the real wait past ten minutes.
-            while (!outVal && DateTime.Now.Subtract(StartTime).TotalSeconds < TimeOut)
+            while (!isMachineActive && DateTime.Now.Subtract(StartTime).TotalSeconds < TimeOut)
             {
                 #region [---Wait Till the Machine Gets Connected---]
 
@@ -42,7 +42,7 @@ namespace WaitMachineActive
                         // The machine counts as up only when the PsService output names the
                         // Spooler service.
                         if (!String.IsNullOrEmpty(OutputString) && OutputString.IndexOf("SERVICE_NAME: Spooler") >= 0)
-                            outVal = true;
+                            isMachineActive = true;
                     }
                     else
                     {
@@ -51,7 +51,7 @@ namespace WaitMachineActive
                         {
                             if ((ssh = AutomationHelper.SSHHelper.Connect(MachineName, Username, Password)) != null)
                             {
-                                outVal = true;
+                                isMachineActive = true;
                             }
                         }
                         catch { }
@@ -73,7 +73,7 @@ namespace WaitMachineActive
 
             #region [---Quit the App---]
 
-            if (outVal)
+            if (isMachineActive)
                 Environment.Exit(0);
             else
                 Environment.Exit(-1);
@@ -87,14 +87,14 @@ namespace WaitMachineActive
         private static String GetCommandLineArgument(String[] arguments, String key)
         {
             String value = null;
-            bool flag = false;
+            bool keyFound = false;
             foreach (String argument in arguments)
             {
                 // Keys match case-insensitively, and the first matching argument wins.
                 String argumentKey = argument.Split('=')[0];
                 if (argumentKey.Equals(key, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    flag = true;
+                    keyFound = true;
                     // Splitting into at most two pieces keeps any '=' inside the value, so
                     // "Password=a=b" yields "a=b". An argument with no '=' at all throws here,
                     // because index 1 does not exist.
@@ -104,7 +104,7 @@ namespace WaitMachineActive
 
             }
             // Every key is required, so a missing key throws out of Main before polling starts.
-            if (!flag)
+            if (!keyFound)
                 throw new Exception(String.Format("Key {0} does not exists.", key));
             return value;
         }
